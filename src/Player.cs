@@ -50,8 +50,7 @@ public class Player : NetworkBehaviour {
     bool cmp = false;
     int x = 0;
     /// <summary>
-    /// Windows-only call that warps the OS cursor; on other platforms this import fails when first
-    /// used.
+    /// Windows call that warps the OS cursor; elsewhere stubs/user32.c stands in for it.
     /// </summary>
     [DllImport("user32.dll", EntryPoint = "SetCursorPos")]
     private static extern bool SetCursorPos(int x, int y);
