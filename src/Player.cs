@@ -91,6 +91,9 @@ public class Player : NetworkBehaviour {
                 }
                 else
                 {
+                    // Until the origin is taken, deltas are measured from the cursor itself.
+                    if (x < 10)
+                        mousePos = Input.mousePosition;
                     x++;
                     if (x == 10)
                         cmp = true;

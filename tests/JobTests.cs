@@ -55,9 +55,9 @@ public class JobTests
     public void MouseTurnsThePlayerAndPitchesTheCameraFromTheOriginTakenOnTheEleventhFrame()
     {
         Scene scene = Run(Repeat("10,0", 11));
-        Assert.Equal(10, scene.player.transform.rotation.eulerAngles.y, 3);
+        Assert.Equal(0, scene.player.transform.rotation.eulerAngles.y, 3);
         scene.Step("100,-50");
-        Assert.Equal(19, scene.player.transform.rotation.eulerAngles.y, 3);
+        Assert.Equal(9, scene.player.transform.rotation.eulerAngles.y, 3);
         Assert.Equal(5, scene.player.cam.transform.localRotation.eulerAngles.x, 3);
     }
 
