@@ -34,7 +34,7 @@ public class Player : NetworkBehaviour {
     /// Count of non-wall colliders currently touched; sprint and jump need it above zero, so enter
     /// and exit must stay paired.
     /// </summary>
-    private int tg = 0;
+    private int groundContacts = 0;
 
     // jetpack fuel text display
     public Text jetpackFuelDisplay;
@@ -47,8 +47,8 @@ public class Player : NetworkBehaviour {
     /// Set after ten non-paused frames so the look origin is resampled once the cursor has been
     /// moved to the fixed point.
     /// </summary>
-    bool cmp = false;
-    int x = 0;
+    bool takeLookOrigin = false;
+    int lookFrames = 0;
     /// <summary>
     /// Windows call that warps the OS cursor; elsewhere stubs/user32.c stands in for it.
     /// </summary>
@@ -82,21 +82,21 @@ public class Player : NetworkBehaviour {
             {
                 // mousePos is the cursor position read right after warping, so later deltas are
                 // measured from the warp point.
-                if (cmp)
+                if (takeLookOrigin)
                 {
                     SetCursorPos(800, 400);
                     mousePos = Input.mousePosition;
                     Debug.Log(mousePos);
-                    cmp = false;
+                    takeLookOrigin = false;
                 }
                 else
                 {
                     // Until the origin is taken, deltas are measured from the cursor itself.
-                    if (x < 10)
+                    if (lookFrames < 10)
                         mousePos = Input.mousePosition;
-                    x++;
-                    if (x == 10)
-                        cmp = true;
+                    lookFrames++;
+                    if (lookFrames == 10)
+                        takeLookOrigin = true;
                 }
                 // mouselook affects x-axis of player and y-axis of camera
                 transform.Rotate(0, (Input.mousePosition.x - mousePos.x) * mouseLookSens, 0);
@@ -126,7 +126,7 @@ public class Player : NetworkBehaviour {
         {
             if (Input.GetKey("w"))
             {
-                if (Input.GetKey(KeyCode.LeftShift) && tg > 0)
+                if (Input.GetKey(KeyCode.LeftShift) && groundContacts > 0)
                 {
                     rb.velocity += transform.forward * msSprint * Time.deltaTime;
                 }
@@ -140,7 +140,7 @@ public class Player : NetworkBehaviour {
             }
             if (Input.GetKey("s"))
             {
-                if (Input.GetKey(KeyCode.LeftShift) && tg > 0)
+                if (Input.GetKey(KeyCode.LeftShift) && groundContacts > 0)
                     rb.velocity -= transform.forward * msSprint * Time.deltaTime;
                 else
                     rb.velocity -= transform.forward * msWalk * Time.deltaTime;
@@ -148,7 +148,7 @@ public class Player : NetworkBehaviour {
             }
             if (Input.GetKey("d"))
             {
-                if (Input.GetKey(KeyCode.LeftShift) && tg > 0)
+                if (Input.GetKey(KeyCode.LeftShift) && groundContacts > 0)
                     rb.velocity += strafe.transform.forward * msSprint * Time.deltaTime;
                 else
                     rb.velocity += strafe.transform.forward * msWalk * Time.deltaTime;
@@ -156,7 +156,7 @@ public class Player : NetworkBehaviour {
             }
             if (Input.GetKey("a"))
             {
-                if (Input.GetKey(KeyCode.LeftShift) && tg > 0)
+                if (Input.GetKey(KeyCode.LeftShift) && groundContacts > 0)
                     rb.velocity -= strafe.transform.forward * msSprint * Time.deltaTime;
                 else
                     rb.velocity -= strafe.transform.forward * msWalk * Time.deltaTime;
@@ -210,7 +210,7 @@ public class Player : NetworkBehaviour {
     void OnCollisionEnter(Collision collision)
     {
         if (!collision.collider.CompareTag("Wall"))
-            tg++;
+            groundContacts++;
         else
         {
             // Touching a wall item moves it to a random spot high above the map so it falls back
@@ -223,7 +223,7 @@ public class Player : NetworkBehaviour {
     private void OnCollisionExit(Collision collision)
     {
         if (!collision.collider.CompareTag("Wall"))
-            tg--;
+            groundContacts--;
     }
 
     //jump when touching the ground and nearly still
@@ -231,7 +231,7 @@ public class Player : NetworkBehaviour {
     {
         // Adds jumpPower every physics step the contact lasts while space is held, only when Sum
         // of velocity is under 5.
-        if (isLocalPlayer && Input.GetKey("space") && tg > 0 && Sum(rb.velocity) < 5)
+        if (isLocalPlayer && Input.GetKey("space") && groundContacts > 0 && Sum(rb.velocity) < 5)
             rb.velocity += new Vector3(0, jumpPower, 0);
     }
 }
