@@ -10,7 +10,7 @@ public class Sun : MonoBehaviour {
         // terrain.
         for(int i = 0; i < walls; i++)
         {
-            GameObject wall = Instantiate(wallItemPrefab) as GameObject;
+            GameObject wall = Instantiate(wallItemPrefab);
             wall.transform.position = new Vector3(Random.Range(-400, 400), 1000, Random.Range(-150, 150));
         }
     }
