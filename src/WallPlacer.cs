@@ -23,7 +23,7 @@ public class WallPlacer : MonoBehaviour {
             GetComponent<MeshRenderer>().enabled = true;
         else 
             GetComponent<MeshRenderer>().enabled = false;
-        transform.position = node.transform.position - new Vector3(0, 0, 0);
+        transform.position = node.transform.position;
         // Yaw follows the player and pitch and roll follow the node, each rounded to the nearest
         // 90 degrees.
         transform.rotation = Quaternion.Euler(new Vector3(Mathf.Round(node.transform.rotation.eulerAngles.x / 90) * 90, Mathf.Round(player.transform.rotation.eulerAngles.y / 90) * 90, Mathf.Round(node.transform.rotation.eulerAngles.z / 90) * 90));
@@ -57,7 +57,7 @@ public class WallPlacer : MonoBehaviour {
             if(exists == -1)
             {
                 walls--;
-                GameObject wall = Instantiate(wallPrefab) as GameObject;
+                GameObject wall = Instantiate(wallPrefab);
                 wall.transform.position = transform.position;
                 wall.transform.rotation = transform.rotation;
                 wallPlacements.Add(transform.position);
